@@ -121,7 +121,7 @@ namespace WinMessengerPropertiesViewSnapIn
 		// Set new value.
 		public override bool SetValue()
 		{
-			m_Value = numericUpDownValue.Value;
+			m_Value = Convert.ToInt32( numericUpDownValue.Value );
 			return true;
 		}
 		// Set initial value for control.

@@ -1,0 +1,98 @@
+using GC = System.GC;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.ServiceProcess;
+using System.Windows.Forms;
+using Microsoft.ManagementConsole;
+using Microsoft.Win32;
+using Xunit;
+
+namespace WinMessengerPropertiesViewSnapIn.Tests
+{
+	public class ServiceTests : SnapInTest
+	{
+		// Job 5: each action takes the service to its status, and Start, Stop, Pause and Restart follow it.
+		[Fact]
+		public void ActionsControlTheServiceAndFollowItsStatus()
+		{
+			StartConsole();
+			Window.SelectScopeNode( SnapIn.RootNode );
+
+			Run( "Start", ServiceControllerStatus.Running, false, true, true, true );
+			Run( "Pause", ServiceControllerStatus.Paused, true, true, false, true );
+			Run( "Restart", ServiceControllerStatus.Running, false, true, true, true );
+			Run( "Stop", ServiceControllerStatus.Stopped, true, false, false, false );
+			Run( "Start", ServiceControllerStatus.Running, false, true, true, true );
+			Run( "Pause", ServiceControllerStatus.Paused, true, true, false, true );
+			// A paused service refuses Start: the snap-in's catch path stops it.
+			Run( "Start", ServiceControllerStatus.Stopped, true, false, false, false );
+		}
+
+		private void Run( string tag, ServiceControllerStatus status, params bool[] enabled )
+		{
+			ActionGroup service = (ActionGroup)SnapIn.RootNode.ActionsPaneItems[0];
+			Window.RunAction( service.Items.Cast<Action>().Single( action => (string)action.Tag == tag ) );
+			Assert.Equal( status, ((WmServiceScopeNode)SnapIn.RootNode).m_SC.Status );
+			Assert.Equal( enabled, service.Items.Cast<Action>().Select( action => action.Enabled ) );
+		}
+
+		// Job 6: Start writes the edited values with their kinds, and removes those set back to the default.
+		[Fact]
+		public void StartSavesEditedSettings()
+		{
+			using ( RegistryKey key = Parameters() )
+			{
+				key.SetValue( "LogMaxSize", 16, RegistryValueKind.DWord );
+				key.SetValue( "UseNetBios", 0, RegistryValueKind.DWord );
+			}
+			StartConsole();
+			Edit( "General", "Service idle time", page => Find<NumericUpDown>( page ).Value = 120000 );
+			Edit( "General", "Mailslot name", page => Find<TextBox>( page ).Text = "wm" );
+			Edit( "Users list", "Account to read the domain's users", page =>
+			{
+				Find<TextBox>( page, "textBoxUser" ).Text = "reader";
+				Find<TextBox>( page, "textBoxPassword" ).Text = "secret";
+			} );
+			Edit( "Logging", "Maximum log file size", page => Find<NumericUpDown>( page ).Value = 8 );
+			Edit( "General", "Use NetBIOS", page => Find<RadioButton>( page, "Enabled" ).Checked = true );
+
+			Window.SelectScopeNode( SnapIn.RootNode );
+			Window.RunAction( (Action)((ActionGroup)SnapIn.RootNode.ActionsPaneItems[0]).Items[0] );
+
+			using ( RegistryKey key = Parameters() )
+			{
+				Assert.Equal( 120000, key.GetValue( "ServiceIdleTime" ) );
+				Assert.Equal( RegistryValueKind.DWord, key.GetValueKind( "ServiceIdleTime" ) );
+				Assert.Equal( "wm", key.GetValue( "MailslotName" ) );
+				Assert.Equal( RegistryValueKind.String, key.GetValueKind( "MailslotName" ) );
+				Assert.Equal( new[] { "reader", "secret" }, key.GetValue( "NetLogonAccount" ) );
+				Assert.Equal( RegistryValueKind.MultiString, key.GetValueKind( "NetLogonAccount" ) );
+				Assert.Null( key.GetValue( "LogMaxSize" ) );
+				Assert.Null( key.GetValue( "UseNetBios" ) );
+			}
+		}
+
+		// Job 6: when the console closes and lets go of the snap-in, the service node's finalizer saves.
+		[Fact]
+		public void ClosingTheConsoleSavesSettings()
+		{
+			EditAndClose();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+
+			using ( RegistryKey key = Parameters() )
+				Assert.Equal( 16, key.GetValue( "LogMaxSize" ) );
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void EditAndClose()
+		{
+			StartConsole();
+			Edit( "Logging", "Maximum log file size", page => Find<NumericUpDown>( page ).Value = 16 );
+			Window.Close();
+			Window.Dispose();
+			Window = null;
+			SnapIn = null;
+		}
+	}
+}
