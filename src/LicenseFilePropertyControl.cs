@@ -330,18 +330,20 @@ namespace WinMessengerPropertiesViewSnapIn
 		private void buttonDel_Click(object sender, EventArgs e)
 		{
 			int oldIdx = listBoxFiles.SelectedIndex;
-			if ( listBoxFiles.Items.Count > 1 )
+			// Remove first, then select the neighbour: not every list box moves the selection when
+			// an item before it goes.
+			listBoxFiles.Items.RemoveAt( oldIdx );
+			if ( listBoxFiles.Items.Count > 0 )
 			{
-				if ( listBoxFiles.SelectedIndex < 1 )
+				if ( oldIdx < 1 )
 				{
-					listBoxFiles.SetSelected( 1, true );
+					listBoxFiles.SetSelected( 0, true );
 				}
 				else
 				{
-					listBoxFiles.SetSelected( listBoxFiles.SelectedIndex-1, true );
+					listBoxFiles.SetSelected( oldIdx-1, true );
 				}
 			}
-			listBoxFiles.Items.RemoveAt( oldIdx );
 			CheckFile( listBoxFiles.SelectedItem as string );
 		}
 		#endregion
