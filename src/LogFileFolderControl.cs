@@ -69,9 +69,10 @@ namespace WinMessengerPropertiesViewSnapIn
 
 		// Constructor: the value is the REG_SZ LogFileFolder.
 		public LogFileFolderControl( RegistryKey RegKey )
-			: base( RegKey, "LogFileFolder", RegistryValueKind.String, null )
+			: base( RegKey, "LogFileFolder", RegistryValueKind.String, "" )
 		{
 			InitializeComponent();
+			if ( m_Value == null ) m_Value = "";
 		}
 
 		#endregion

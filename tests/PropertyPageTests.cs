@@ -114,7 +114,9 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			{
 				key.SetValue( "WhatToLog", 0, RegistryValueKind.DWord );
 				key.SetValue( "LogSchedule", 2, RegistryValueKind.DWord );
+				key.SetValue( "LogFileFolder", "", RegistryValueKind.String );
 				Assert.True( new WhatLogControl( key ).SaveValue( key ) );
+				Assert.True( new LogFileFolderControl( key ).SaveValue( key ) );
 				Assert.True( new LogScheduleControl( key ).SaveValue( key ) );
 				Assert.False( new LogTypeControl( key ).SaveValue( null ) );
 

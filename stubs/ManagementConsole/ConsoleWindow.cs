@@ -19,6 +19,12 @@ namespace Microsoft.ManagementConsole
 		[STAThread]
 		public static void Main( string[] args )
 		{
+			// As MMC does, an error in the snap-in's code is reported and the console goes on
+			// (Mono's message loop would end the program).
+			Application.ThreadException += delegate( object sender, System.Threading.ThreadExceptionEventArgs e )
+			{
+				MessageBox.Show( e.Exception.Message, "Snap-in error" );
+			};
 			Run( args[0] );
 			// As when MMC unloads a snap-in: its nodes are let go and their finalizers run.
 			GC.Collect();
