@@ -109,7 +109,7 @@ namespace WinMessengerPropertiesViewSnapIn
 			numericUpDownValue.Minimum = m_nMin;
 			numericUpDownValue.Maximum = m_nMax;
 			numericUpDownValue.Increment = m_nIncrement;
-			numericUpDownValue.Value = Convert.ToDecimal( m_Value );
+			numericUpDownValue.Value = Math.Min( m_nMax, Math.Max( m_nMin, Convert.ToDecimal( m_Value ) ) );
         }
 
 		// Property name.
@@ -127,7 +127,7 @@ namespace WinMessengerPropertiesViewSnapIn
 		// Set initial value for control.
 		public override bool SetControlValue()
 		{
-			numericUpDownValue.Value = Convert.ToDecimal( m_Value );
+			numericUpDownValue.Value = Math.Min( m_nMax, Math.Max( m_nMin, Convert.ToDecimal( m_Value ) ) );
 			return true;
 		}
 		// Get final value for display.

@@ -55,14 +55,9 @@ namespace WinMessengerPropertiesViewSnapIn
 
             try
             {
-                // OpenSubKey returns null when a key is missing, so the next call in the chain
-                // throws and the catch leaves m_rkSettings null. The controls below then get null
-                // and must cope with it.
-                m_rkSettings = Registry.LocalMachine.OpenSubKey("SYSTEM")
-                    .OpenSubKey("CurrentControlSet")
-                    .OpenSubKey("Services")
-                    .OpenSubKey("WmService")
-                    .OpenSubKey("Parameters");
+                // OpenSubKey returns null when a key is missing, and the controls below then get
+                // null and must cope with it.
+                m_rkSettings = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\WmService\Parameters");
             }
             catch (System.Exception)
             {
@@ -317,6 +312,10 @@ namespace WinMessengerPropertiesViewSnapIn
     {
         public ServiceController m_SC;
 
+        // How long Start and Restart wait for the service to run, as long as Windows waits for a
+        // service to start. A service that stops while starting never runs, so the wait must end.
+        private static readonly TimeSpan m_StartTimeout = TimeSpan.FromSeconds(30);
+
         public WmServiceScopeNode()
         {
             // Every service action and status check in this node goes through this controller.
@@ -325,12 +324,20 @@ namespace WinMessengerPropertiesViewSnapIn
 
         /// <summary>
         /// When this node is finalized, the service handle is closed and the values from every
-        /// group are written back to the registry.
+        /// group are written back to the registry. An exception thrown here would end the
+        /// console's process, so a failed save is dropped.
         /// </summary>
         ~WmServiceScopeNode()
         {
-            m_SC.Close();
-            SaveSettings();
+            try
+            {
+                m_SC.Close();
+                SaveSettings();
+            }
+            catch (System.Exception)
+            {
+                ; //the console is closing, nothing to do
+            }
         }
 
         public void DisableScActions()
@@ -418,89 +425,101 @@ namespace WinMessengerPropertiesViewSnapIn
         {
             //Create or open key
             RegistryKey rkSettings = Registry.LocalMachine
-                .CreateSubKey("SYSTEM")
-                .CreateSubKey("CurrentControlSet")
-                .CreateSubKey("Services")
-                .CreateSubKey("WmService")
-                .CreateSubKey("Parameters",RegistryKeyPermissionCheck.ReadWriteSubTree);
+                .CreateSubKey(@"SYSTEM\CurrentControlSet\Services\WmService\Parameters",RegistryKeyPermissionCheck.ReadWriteSubTree);
 
             //Save parameters
             if (rkSettings != null)
             {
                 // Every child of this node must carry a PropertyValuePageControl[] in its Tag; a
                 // child without one yields null here and the inner foreach throws.
-                foreach (ScopeNode node in Children)
+                try
                 {
-                    PropertyValuePageControl[] controls = node.Tag as PropertyValuePageControl[];
-                    foreach (PropertyValuePageControl control in controls)
+                    foreach (ScopeNode node in Children)
                     {
-                        control.SaveValue(rkSettings);
+                        PropertyValuePageControl[] controls = node.Tag as PropertyValuePageControl[];
+                        foreach (PropertyValuePageControl control in controls)
+                        {
+                            control.SaveValue(rkSettings);
+                        }
                     }
                 }
-                rkSettings.Close();
+                finally
+                {
+                    rkSettings.Close();
+                }
             }
         }
 
         protected override void OnAction(Microsoft.ManagementConsole.Action action, AsyncStatus status)
         {
             // All four actions are greyed out first, because every branch below blocks in
-            // WaitForStatus with no timeout. UpdateScActions turns them back on to match the final
-            // status.
+            // WaitForStatus. UpdateScActions turns them back on to match the final status, also
+            // when an action fails.
             DisableScActions();
-            switch ((string)action.Tag)
+            try
             {
-                case "Restart":
-                    // Stop is skipped when the service does not accept it, for example when it is
-                    // already stopped. The start below still runs.
-                    if (m_SC.CanStop == true)
-                    {
-                        m_SC.Stop();
-                        m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
-                    }
-                    // Settings are saved while the service is stopped, so it reads the new values
-                    // when it starts again.
-                    SaveSettings();
-                    m_SC.Start();
-                    m_SC.WaitForStatus(ServiceControllerStatus.Running);
-                    break;
-                case "Start":
-                    try 
-                    { 
-                        // Settings are saved before starting, so the service starts with the
-                        // values currently on the pages.
-                        SaveSettings();
-                        m_SC.Start();
-                        m_SC.WaitForStatus(ServiceControllerStatus.Running);
-                    }
-                    catch (System.Exception)
-                    {
-                        // If the start or the wait fails, the service is stopped when it allows
-                        // that, so it isn't left half started.
+                switch ((string)action.Tag)
+                {
+                    case "Restart":
+                        // Stop is skipped when the service does not accept it, for example when it is
+                        // already stopped. The start below still runs.
                         if (m_SC.CanStop == true)
                         {
                             m_SC.Stop();
                             m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
                         }
-                    };
-                    break;
-                case "Stop":
-                    if (m_SC.CanStop == true)
-                    {
-                        m_SC.Stop();
-                        m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
-                    };
-                    break;
-                case "Pause":
-                    // Nothing happens when the service does not accept pause. UpdateScActions
-                    // below still restores the buttons.
-                    if (m_SC.CanPauseAndContinue == true)
-                    {
-                        m_SC.Pause();
-                        m_SC.WaitForStatus(ServiceControllerStatus.Paused);
-                    };
-                    break;
+                        // Settings are saved while the service is stopped, so it reads the new values
+                        // when it starts again.
+                        SaveSettings();
+                        m_SC.Start();
+                        m_SC.WaitForStatus(ServiceControllerStatus.Running, m_StartTimeout);
+                        break;
+                    case "Start":
+                        try 
+                        { 
+                            // Settings are saved before starting, so the service starts with the
+                            // values currently on the pages.
+                            SaveSettings();
+                            // Start stays enabled while the service is paused, and then continues it.
+                            if (m_SC.Status == ServiceControllerStatus.Paused)
+                                m_SC.Continue();
+                            else
+                                m_SC.Start();
+                            m_SC.WaitForStatus(ServiceControllerStatus.Running, m_StartTimeout);
+                        }
+                        catch (System.Exception)
+                        {
+                            // If the start or the wait fails, the service is stopped when it allows
+                            // that, so it isn't left half started.
+                            if (m_SC.CanStop == true)
+                            {
+                                m_SC.Stop();
+                                m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
+                            }
+                        };
+                        break;
+                    case "Stop":
+                        if (m_SC.CanStop == true)
+                        {
+                            m_SC.Stop();
+                            m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
+                        };
+                        break;
+                    case "Pause":
+                        // Nothing happens when the service does not accept pause. UpdateScActions
+                        // below still restores the buttons.
+                        if (m_SC.CanPauseAndContinue == true)
+                        {
+                            m_SC.Pause();
+                            m_SC.WaitForStatus(ServiceControllerStatus.Paused);
+                        };
+                        break;
+                }
             }
-            UpdateScActions();
+            finally
+            {
+                UpdateScActions();
+            }
             base.OnAction(action, status);
         }
     }

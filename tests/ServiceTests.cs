@@ -1,5 +1,6 @@
 using GC = System.GC;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.ServiceProcess;
 using System.Windows.Forms;
@@ -24,16 +25,43 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Run( "Stop", ServiceControllerStatus.Stopped, true, false, false, false );
 			Run( "Start", ServiceControllerStatus.Running, false, true, true, true );
 			Run( "Pause", ServiceControllerStatus.Paused, true, true, false, true );
-			// A paused service refuses Start: the snap-in's catch path stops it.
-			Run( "Start", ServiceControllerStatus.Stopped, true, false, false, false );
+			// Start on a paused service continues it.
+			Run( "Start", ServiceControllerStatus.Running, false, true, true, true );
+		}
+
+		// A setting of the wrong kind in the registry makes each save fail: Restart reports it and the
+		// actions still follow the status, and the save on close does not throw from the finalizer.
+		[Fact]
+		public void FailedSavesLeaveTheConsoleWorking()
+		{
+			using ( RegistryKey key = Parameters() )
+				key.SetValue( "LogMaxSize", "16 MB" );
+			StartConsole();
+			// Started outside the console, as Start would fail on the save.
+			WmServiceScopeNode service = (WmServiceScopeNode)SnapIn.RootNode;
+			service.m_SC.Start();
+			service.UpdateScActions();
+			Window.SelectScopeNode( service );
+			Assert.Throws<System.FormatException>( () => Run( "Restart", ServiceControllerStatus.Stopped ) );
+			Assert.Equal( new[] { true, false, false, false }, Actions().Select( action => action.Enabled ) );
+
+			Edit( "General", "Service idle time", page => Find<NumericUpDown>( page ).Value = 120000 );
+			typeof( WmServiceScopeNode ).GetMethod( "Finalize", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( service, null );
+			// The general group is saved before the logging group fails.
+			using ( RegistryKey key = Parameters() )
+				Assert.Equal( 120000, key.GetValue( "ServiceIdleTime" ) );
 		}
 
 		private void Run( string tag, ServiceControllerStatus status, params bool[] enabled )
 		{
-			ActionGroup service = (ActionGroup)SnapIn.RootNode.ActionsPaneItems[0];
-			Window.RunAction( service.Items.Cast<Action>().Single( action => (string)action.Tag == tag ) );
+			Window.RunAction( Actions().Single( action => (string)action.Tag == tag ) );
 			Assert.Equal( status, ((WmServiceScopeNode)SnapIn.RootNode).m_SC.Status );
-			Assert.Equal( enabled, service.Items.Cast<Action>().Select( action => action.Enabled ) );
+			Assert.Equal( enabled, Actions().Select( action => action.Enabled ) );
+		}
+
+		private System.Collections.Generic.IEnumerable<Action> Actions()
+		{
+			return ((ActionGroup)SnapIn.RootNode.ActionsPaneItems[0]).Items.Cast<Action>();
 		}
 
 		// Job 6: Start writes the edited values with their kinds, and removes those set back to the default.

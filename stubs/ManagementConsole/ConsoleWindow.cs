@@ -127,11 +127,18 @@ namespace Microsoft.ManagementConsole
 		public void RunAction( Action action )
 		{
 			if ( !action.Enabled ) return;
-			if ( Holds( m_Node.ActionsPaneItems, action ) )
-				m_Node.OnAction( action, new AsyncStatus() );
-			else
-				m_View.OnAction( action, new AsyncStatus() );
-			ReadAgain();
+			try
+			{
+				if ( Holds( m_Node.ActionsPaneItems, action ) )
+					m_Node.OnAction( action, new AsyncStatus() );
+				else
+					m_View.OnAction( action, new AsyncStatus() );
+			}
+			finally
+			{
+				// What the action changed shows also when it fails.
+				ReadAgain();
+			}
 		}
 
 		// Opens the property pages of the selection, when it enables the Properties verb.

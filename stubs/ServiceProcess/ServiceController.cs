@@ -2,7 +2,8 @@
 // reaches it. Mono's ServiceController throws NotImplementedException on Linux, and these machines
 // run no Windows services. This one is a plain in-memory state machine, one per controller,
 // starting Stopped; a call that Windows would refuse in the current status throws
-// InvalidOperationException. Changes happen at once, so WaitForStatus returns at once.
+// InvalidOperationException. Changes happen at once, so WaitForStatus returns at once; with a
+// timeout it waits for a change from another thread, then throws TimeoutException.
 namespace System.ServiceProcess
 {
 	public enum ServiceControllerStatus
@@ -66,8 +67,24 @@ namespace System.ServiceProcess
 			Change( ServiceControllerStatus.Running, ServiceControllerStatus.Paused );
 		}
 
+		public void Continue()
+		{
+			Change( ServiceControllerStatus.Paused, ServiceControllerStatus.Running );
+		}
+
 		public void WaitForStatus( ServiceControllerStatus status )
 		{
+		}
+
+		public void WaitForStatus( ServiceControllerStatus status, TimeSpan timeout )
+		{
+			DateTime end = DateTime.UtcNow + timeout;
+			while ( m_Status != status )
+			{
+				if ( DateTime.UtcNow >= end )
+					throw new TimeoutException( "Service " + m_Name + " did not reach " + status + "." );
+				Threading.Thread.Sleep( 250 );
+			}
 		}
 
 		public void Close()
