@@ -109,7 +109,7 @@ namespace WinMessengerPropertiesViewSnapIn
 			numericUpDownValue.Minimum = m_nMin;
 			numericUpDownValue.Maximum = m_nMax;
 			numericUpDownValue.Increment = m_nIncrement;
-			numericUpDownValue.Value = Math.Min( m_nMax, Math.Max( m_nMin, Convert.ToDecimal( m_Value ) ) );
+			SetControlValue();
         }
 
 		// Property name.
