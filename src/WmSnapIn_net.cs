@@ -27,31 +27,31 @@ namespace WinMessengerPropertiesViewSnapIn
             // Create nodes and add to SnapIn parent nodes collection
 
             //create root node (service node)
-            WmServiceScopeNode scopenode1 = new WmServiceScopeNode();
-            scopenode1.DisplayName = Properties.Resources.ServiceDisplayName;
-            this.RootNode = scopenode1;
+            WmServiceScopeNode serviceNode = new WmServiceScopeNode();
+            serviceNode.DisplayName = Properties.Resources.ServiceDisplayName;
+            this.RootNode = serviceNode;
 
             //create groups nodes
-            ScopeNode scopenode2 = new ScopeNode();
-            scopenode2.ImageIndex = 2; scopenode2.SelectedImageIndex = 2;
-            scopenode2.DisplayName = Properties.Resources.GenericParams;
-            scopenode1.Children.Add(scopenode2);
-            ScopeNode scopenode3 = new ScopeNode();
-            scopenode3.ImageIndex = 2; scopenode3.SelectedImageIndex = 2;
-            scopenode3.DisplayName = Properties.Resources.UserslistParams;
-            scopenode1.Children.Add(scopenode3);
-            ScopeNode scopenode4 = new ScopeNode();
-            scopenode4.ImageIndex = 2; scopenode4.SelectedImageIndex = 2;
-            scopenode4.DisplayName = Properties.Resources.LoggingParams;
-            scopenode1.Children.Add(scopenode4);
-            ScopeNode scopenode5 = new ScopeNode();
-            scopenode5.ImageIndex = 2; scopenode5.SelectedImageIndex = 2;
-            scopenode5.DisplayName = Properties.Resources.SendMsgParams;
-            scopenode1.Children.Add(scopenode5);
-            ScopeNode scopenode6 = new ScopeNode();
-            scopenode6.ImageIndex = 2; scopenode6.SelectedImageIndex = 2;
-            scopenode6.DisplayName = Properties.Resources.RecvMsgParams;
-            scopenode1.Children.Add(scopenode6);
+            ScopeNode generalNode = new ScopeNode();
+            generalNode.ImageIndex = 2; generalNode.SelectedImageIndex = 2;
+            generalNode.DisplayName = Properties.Resources.GenericParams;
+            serviceNode.Children.Add(generalNode);
+            ScopeNode usersListNode = new ScopeNode();
+            usersListNode.ImageIndex = 2; usersListNode.SelectedImageIndex = 2;
+            usersListNode.DisplayName = Properties.Resources.UserslistParams;
+            serviceNode.Children.Add(usersListNode);
+            ScopeNode loggingNode = new ScopeNode();
+            loggingNode.ImageIndex = 2; loggingNode.SelectedImageIndex = 2;
+            loggingNode.DisplayName = Properties.Resources.LoggingParams;
+            serviceNode.Children.Add(loggingNode);
+            ScopeNode sendMsgNode = new ScopeNode();
+            sendMsgNode.ImageIndex = 2; sendMsgNode.SelectedImageIndex = 2;
+            sendMsgNode.DisplayName = Properties.Resources.SendMsgParams;
+            serviceNode.Children.Add(sendMsgNode);
+            ScopeNode recvMsgNode = new ScopeNode();
+            recvMsgNode.ImageIndex = 2; recvMsgNode.SelectedImageIndex = 2;
+            recvMsgNode.DisplayName = Properties.Resources.RecvMsgParams;
+            serviceNode.Children.Add(recvMsgNode);
 
             try
             {
@@ -65,7 +65,7 @@ namespace WinMessengerPropertiesViewSnapIn
             }
 
             //create tags for groups nodes
-            PropertyValuePageControl[] pvpc1 =
+            PropertyValuePageControl[] loggingControls =
             {
 		            new WhatLogControl(m_rkSettings),
                 new LogTypeControl(m_rkSettings),
@@ -80,7 +80,7 @@ namespace WinMessengerPropertiesViewSnapIn
 		            new StringPropertyControl(m_rkSettings,"SoapMethodName",Properties.Resources.SoapMethodName),
 		            new StringPropertyControl(m_rkSettings,"SoapNamespace",Properties.Resources.SoapNamespace)
             };
-            PropertyValuePageControl[] pvpc2 =
+            PropertyValuePageControl[] generalControls =
             {
 		            new BoolPropertyControl(m_rkSettings,"RequireAuthentication",
 					            BoolType.YESNO,
@@ -105,7 +105,7 @@ namespace WinMessengerPropertiesViewSnapIn
 				            Properties.Resources.DebugFile,
 				            "Log files|*.log|All files|*.*")
             };
-            PropertyValuePageControl[] pvpc3 =
+            PropertyValuePageControl[] usersListControls =
             {
 		            new BoolPropertyControl(m_rkSettings,"MaintainUsersList",
 					            BoolType.YESNO,
@@ -139,7 +139,7 @@ namespace WinMessengerPropertiesViewSnapIn
 				            Properties.Resources.TerminateUpdateUsersListTimeout,
 				            Properties.Resources.ms,5000,0,100000,100)
             };
-            PropertyValuePageControl[] pvpc4 =
+            PropertyValuePageControl[] sendMsgControls =
             {
 		            new BoolPropertyControl(m_rkSettings,"AllowSendAnonymous",
 					            BoolType.ENDIS,
@@ -180,7 +180,7 @@ namespace WinMessengerPropertiesViewSnapIn
 				            Properties.Resources.in500ms,120,0,100000,100),
 		            new StringPropertyControl(m_rkSettings,"NbCallAlias",Properties.Resources.NbCallAlias)
             };
-            PropertyValuePageControl[] pvpc5 =
+            PropertyValuePageControl[] recvMsgControls =
             {
 		            new BoolPropertyControl(m_rkSettings,"RecvSmbMessages",
 					            BoolType.ENDIS,
@@ -214,14 +214,11 @@ namespace WinMessengerPropertiesViewSnapIn
 				            Properties.Resources.ms,10000,0,100000,1000)
             };
 
-            scopenode2.Tag = pvpc2;
-            scopenode3.Tag = pvpc3;
-            // Arrays are matched to nodes by content, not by number: the general node shows pvpc2
-            // and the logging node shows pvpc1, so keep each Tag paired with the array of its own
-            // group.
-            scopenode4.Tag = pvpc1;
-            scopenode5.Tag = pvpc4;
-            scopenode6.Tag = pvpc5;
+            generalNode.Tag = generalControls;
+            usersListNode.Tag = usersListControls;
+            loggingNode.Tag = loggingControls;
+            sendMsgNode.Tag = sendMsgControls;
+            recvMsgNode.Tag = recvMsgControls;
             //create view for each group node
             MmcListViewDescription resultViewDescription1 = new MmcListViewDescription();
             resultViewDescription1.DisplayName = Properties.Resources.ListviewDisplayName;
@@ -231,16 +228,16 @@ namespace WinMessengerPropertiesViewSnapIn
 
             // The same view description object is shared by all five group nodes. Each node's view
             // reads its own node's Tag in Refresh.
-            scopenode2.ViewDescriptions.Add(resultViewDescription1);
-            scopenode2.ViewDescriptions.DefaultIndex = 0;
-            scopenode3.ViewDescriptions.Add(resultViewDescription1);
-            scopenode3.ViewDescriptions.DefaultIndex = 0;
-            scopenode4.ViewDescriptions.Add(resultViewDescription1);
-            scopenode4.ViewDescriptions.DefaultIndex = 0;
-            scopenode5.ViewDescriptions.Add(resultViewDescription1);
-            scopenode5.ViewDescriptions.DefaultIndex = 0;
-            scopenode6.ViewDescriptions.Add(resultViewDescription1);
-            scopenode6.ViewDescriptions.DefaultIndex = 0;
+            generalNode.ViewDescriptions.Add(resultViewDescription1);
+            generalNode.ViewDescriptions.DefaultIndex = 0;
+            usersListNode.ViewDescriptions.Add(resultViewDescription1);
+            usersListNode.ViewDescriptions.DefaultIndex = 0;
+            loggingNode.ViewDescriptions.Add(resultViewDescription1);
+            loggingNode.ViewDescriptions.DefaultIndex = 0;
+            sendMsgNode.ViewDescriptions.Add(resultViewDescription1);
+            sendMsgNode.ViewDescriptions.DefaultIndex = 0;
+            recvMsgNode.ViewDescriptions.Add(resultViewDescription1);
+            recvMsgNode.ViewDescriptions.DefaultIndex = 0;
 
             //Specify the image list
             //To get the right image list for 24 bpp resource images we create our own
@@ -288,10 +285,10 @@ namespace WinMessengerPropertiesViewSnapIn
 						            Properties.Resources.RestartDescription,6, "Restart"));
 
 
-            scopenode1.ActionsPaneItems.Add(actionGroup1);
+            serviceNode.ActionsPaneItems.Add(actionGroup1);
             // This sets the initial enabled state from the current service status. It needs the
             // action group added just above.
-            scopenode1.UpdateScActions();
+            serviceNode.UpdateScActions();
         }
 
         /// <summary>
