@@ -250,21 +250,16 @@ namespace WinMessengerPropertiesViewSnapIn
             SmallImages.Add(new Icon(Properties.Resources.IconFolder, 16, 16)); //2
             // The strip fills indices 3 to 12. Actions use 3 to 6 when enabled and 9 to 12 when
             // disabled, and Reload uses 7. Adding an image before this line shifts all of them.
-            SmallImages.AddStrip((Image)Properties.Resources.ImageActions); //3...12
+            SmallImages.AddStrip(Properties.Resources.ImageActions); //3...12
 
 
             //Images of other sizes can be generated (optional)
-            Image largeBitmap1 = new System.Drawing.Bitmap(16, 16);
-            Image largeBitmap2 = new System.Drawing.Bitmap(16, 16);
-            Image largeBitmap3 = new System.Drawing.Bitmap(16, 16);
-            Image largeBitmap4 = new System.Drawing.Bitmap(16, 16);
-
             // These blank images are added after the strip, so they start at index 13 and leave 3
             // to 12 unchanged.
-            SmallImages.Add(largeBitmap1);
-            SmallImages.Add(largeBitmap2);
-            SmallImages.Add(largeBitmap3);
-            SmallImages.Add(largeBitmap4);
+            SmallImages.Add(new System.Drawing.Bitmap(16, 16));
+            SmallImages.Add(new System.Drawing.Bitmap(16, 16));
+            SmallImages.Add(new System.Drawing.Bitmap(16, 16));
+            SmallImages.Add(new System.Drawing.Bitmap(16, 16));
 
             //build an action
             ActionGroup actionGroup1 = new ActionGroup(Properties.Resources.ServiceActionsGroup,
@@ -493,14 +488,14 @@ namespace WinMessengerPropertiesViewSnapIn
                                 m_SC.Stop();
                                 m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
                             }
-                        };
+                        }
                         break;
                     case "Stop":
                         if (m_SC.CanStop == true)
                         {
                             m_SC.Stop();
                             m_SC.WaitForStatus(ServiceControllerStatus.Stopped);
-                        };
+                        }
                         break;
                     case "Pause":
                         // Nothing happens when the service does not accept pause. UpdateScActions
@@ -509,7 +504,7 @@ namespace WinMessengerPropertiesViewSnapIn
                         {
                             m_SC.Pause();
                             m_SC.WaitForStatus(ServiceControllerStatus.Paused);
-                        };
+                        }
                         break;
                 }
             }
