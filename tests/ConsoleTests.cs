@@ -8,7 +8,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 {
 	public class ConsoleTests : SnapInTest
 	{
-		// Job 1: the service node, its five groups, and the service actions while it is stopped.
+		// The service node, its five groups, and the service actions while it is stopped.
 		[Fact]
 		public void OpensWithServiceNodeGroupsAndActions()
 		{
@@ -22,7 +22,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Assert.Equal( new[] { true, false, false, false }, service.Items.Cast<Action>().Select( action => action.Enabled ) );
 		}
 
-		// Job 2: a group's rows show the registry's values, else the defaults; Reload reads the controls again.
+		// A group's rows show the registry's values, else the defaults; Reload reads the controls again.
 		[Fact]
 		public void GroupShowsRegistryValuesAndDefaults()
 		{

@@ -10,7 +10,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 {
 	public class PropertyPageTests : SnapInTest
 	{
-		// Job 3: each kind of setting edited in its page; OK puts the new value in the row, Cancel leaves it.
+		// Each kind of setting edited in its page; OK puts the new value in the row, Cancel leaves it.
 		[Fact]
 		public void EditsEachKindOfSettingInItsPage()
 		{
@@ -35,7 +35,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Assert.Equal( "Every month", Value( "Logging", "New log file" ) );
 		}
 
-		// Job 4: the licence files page refuses a missing and a forged file, and Delete selects a neighbour.
+		// The licence files page refuses a missing and a forged file, and Delete selects a neighbour.
 		[Fact]
 		public void LicenceFilesPageRefusesFilesAndDeletes()
 		{

@@ -12,7 +12,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 {
 	public class ServiceTests : SnapInTest
 	{
-		// Job 5: each action takes the service to its status, and Start, Stop, Pause and Restart follow it.
+		// Each action takes the service to its status, and Start, Stop, Pause and Restart follow it.
 		[Fact]
 		public void ActionsControlTheServiceAndFollowItsStatus()
 		{
@@ -64,7 +64,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			return ((ActionGroup)SnapIn.RootNode.ActionsPaneItems[0]).Items.Cast<Action>();
 		}
 
-		// Job 6: Start writes the edited values with their kinds, and removes those set back to the default.
+		// Start writes the edited values with their kinds, and removes those set back to the default.
 		[Fact]
 		public void StartSavesEditedSettings()
 		{
@@ -100,7 +100,7 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			}
 		}
 
-		// Job 6: when the console closes and lets go of the snap-in, the service node's finalizer saves.
+		// When the console closes and lets go of the snap-in, the service node's finalizer saves.
 		[Fact]
 		public void ClosingTheConsoleSavesSettings()
 		{
