@@ -17,9 +17,8 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Assert.Equal( "WinMessenger Service", SnapIn.RootNode.DisplayName );
 			Assert.Equal( new[] { "General", "Users list", "Logging", "Sending messages", "Receiving messages" },
 				SnapIn.RootNode.Children.Select( node => node.DisplayName ) );
-			ActionGroup service = (ActionGroup)SnapIn.RootNode.ActionsPaneItems[0];
-			Assert.Equal( new[] { "Start", "Stop", "Pause", "Restart" }, service.Items.Select( item => item.DisplayName ) );
-			Assert.Equal( new[] { true, false, false, false }, service.Items.Cast<Action>().Select( action => action.Enabled ) );
+			Assert.Equal( new[] { "Start", "Stop", "Pause", "Restart" }, Actions().Select( action => action.DisplayName ) );
+			Assert.Equal( new[] { true, false, false, false }, Actions().Select( action => action.Enabled ) );
 		}
 
 		// A group's rows show the registry's values, else the defaults; Reload reads the controls again.

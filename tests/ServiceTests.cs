@@ -59,11 +59,6 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Assert.Equal( enabled, Actions().Select( action => action.Enabled ) );
 		}
 
-		private System.Collections.Generic.IEnumerable<Action> Actions()
-		{
-			return ((ActionGroup)SnapIn.RootNode.ActionsPaneItems[0]).Items.Cast<Action>();
-		}
-
 		// Start writes the edited values with their kinds, and removes those set back to the default.
 		[Fact]
 		public void StartSavesEditedSettings()

@@ -43,6 +43,12 @@ namespace WinMessengerPropertiesViewSnapIn.Tests
 			Window.Show();
 		}
 
+		// The service node's actions: Start, Stop, Pause and Restart.
+		protected System.Collections.Generic.IEnumerable<Microsoft.ManagementConsole.Action> Actions()
+		{
+			return ((ActionGroup)SnapIn.RootNode.ActionsPaneItems[0]).Items.Cast<Microsoft.ManagementConsole.Action>();
+		}
+
 		protected MmcListView Group( string name )
 		{
 			return Window.SelectScopeNode( SnapIn.RootNode.Children.Single( node => node.DisplayName == name ) );
